@@ -1,0 +1,9 @@
+namespace Soltetix
+{
+    public enum HorizontalAlignmentEnum
+    {
+        Left,
+        Right,
+        Center
+    }
+}

@@ -1,0 +1,8 @@
+namespace Soltetix
+{
+    public enum MenuDefaultStyleEnum
+    {
+        Default,
+        Custom
+    }
+}

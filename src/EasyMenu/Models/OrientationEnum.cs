@@ -1,0 +1,8 @@
+namespace Soltetix
+{
+    public enum OrientationEnum
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,6 @@
+internal class resfinder
+{
+	public resfinder()
+	{
+	}
+}
