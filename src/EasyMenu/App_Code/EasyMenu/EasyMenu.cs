@@ -778,12 +778,13 @@ namespace Soltetix
             }
         }
 
-        private EasyMenuItem getMenu(DataRowView pRow)
+        private EasyMenuItem getMenu(DataRowView pRow, EasyMenuDataSource pData)
         {
-            EasyMenuItem l_retItem = new EasyMenuItem(getDataValue(pRow, DataTitleField), getDataValue(pRow, DataUrlField));
-            l_retItem.ImageUrl = getDataValue(pRow, DataImageUrlField);
-            l_retItem.ImageActiveUrl = getDataValue(pRow, DataImageActiveUrlField);
+            EasyMenuItem l_retItem = new EasyMenuItem(getDataValue(pRow, pData.DataTitleField), getDataValue(pRow, pData.DataUrlField));
+            l_retItem.ImageUrl = getDataValue(pRow, pData.DataImageUrlField);
+            l_retItem.ImageActiveUrl = getDataValue(pRow, pData.DataImageActiveUrlField);
             l_retItem.DataItem = pRow;
+            l_retItem.MenuId = pRow[pData.DataIdField].ToString();
 
             return l_retItem;
         }
@@ -815,7 +816,7 @@ namespace Soltetix
             {
                 if (pLevel >= StartMenuLevel)
                 {
-                    EasyMenuItem l_item = MenuRoot.AddSubMenuItem(getMenu(l_row));
+                    EasyMenuItem l_item = MenuRoot.AddSubMenuItem(getMenu(l_row, pData));
 
                     if (l_row[pData.DataIdField] == DBNull.Value)
                         throw new System.Exception("Column " + pData.DataIdField + " contains null values");
@@ -854,7 +855,7 @@ namespace Soltetix
             {
                 if (pLevel >= StartMenuLevel)
                 {
-                    EasyMenuItem l_item = pMenu.AddSubMenuItem(getMenu(l_row));
+                    EasyMenuItem l_item = pMenu.AddSubMenuItem(getMenu(l_row, pData));
 
                     if (l_row[pData.DataIdField] == DBNull.Value)
                         throw new System.Exception("Column " + pData.DataIdField + " contains null values");

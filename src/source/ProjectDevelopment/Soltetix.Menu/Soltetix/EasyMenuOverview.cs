@@ -405,7 +405,7 @@ namespace Soltetix
 
 			if (!string.IsNullOrEmpty(MenuOverviewStyle.ArrowText))
 			{
-				strStyles += strParent + "div.arrow {padding-left:5px;padding-right:5px}\r\n";
+				strStyles += strParent + "span.arrow {padding-left:5px;padding-right:5px}\r\n";
 			}
 			else
 			{
@@ -415,13 +415,13 @@ namespace Soltetix
 			if (!string.IsNullOrEmpty(MenuOverviewStyle.ArrowStyle))
 			{
 				if (!string.IsNullOrEmpty(MenuOverviewStyle.ArrowText))
-					strStyles += strParent + "div.arrow {" + MenuOverviewStyle.ArrowStyle + "}\r\n";
+					strStyles += strParent + "span.arrow {" + MenuOverviewStyle.ArrowStyle + "}\r\n";
 				else
 					strStyles += strParent + "img.arrow {" + MenuOverviewStyle.ArrowStyle + "}\r\n";
 			}
 
 			if (!string.IsNullOrEmpty(MenuOverviewStyle.MenuStaticStyle))
-				strStyles += strParent + "div.menuStatic {" +
+				strStyles += strParent + "span.menuStatic {" +
 					MenuOverviewStyle.MenuStaticStyle + "}\r\n";
 
 			if (!string.IsNullOrEmpty(MenuOverviewStyle.MenuLinkStyle))

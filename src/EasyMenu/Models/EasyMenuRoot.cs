@@ -1,0 +1,9 @@
+using System;
+
+namespace Soltetix
+{
+    [Serializable]
+    public class EasyMenuRoot : EasyMenuItemBase
+    {
+    }
+}
