@@ -26,6 +26,17 @@ public class MenuTests
     }
 
     [Theory]
+    [InlineData("table")]
+    [InlineData("objects")]
+    public void TemplatesKeepTheTextBeforeBetweenAndAfterTheirColumns(string pSource)
+    {
+        string l_page = _site.Get("Menu.aspx?tpl=1&src=" + pSource);
+
+        Assert.Contains(">Item A (at Menu.aspx?n=A)</span>", l_page);
+        Assert.Contains(">Item C (at )</span>", l_page);
+    }
+
+    [Theory]
     [InlineData("objects")]
     [InlineData("xml")]
     public void ObjectsAndHierarchicalSourcesBuildTheSameMenu(string pSource)

@@ -3,7 +3,7 @@
 <%@ Import Namespace="System.Collections.Generic" %>
 <script runat="server">
     // Query: src = table, objects, xml, subtable, subobjects or noid; start, max, session, right;
-    // sel, home, arrow for the path; ovs for the overview.
+    // tpl for two-column templates (table, objects); sel, home, arrow for the path; ovs for the overview.
     protected void Page_Load(object sender, EventArgs e)
     {
         if (Request.QueryString["sel"] != null)
@@ -84,6 +84,8 @@
             Menu1.DataUrlField = "";
             Menu1.AddSubMenuDataSource(l_isTable ? (object)l_sub : l_subObjects, "Key", "Owner", "Caption", "Href");
         }
+        if (Request.QueryString["tpl"] != null)
+            Menu1.DataTitleField = "Item {Title} (at {Url})";
         Menu1.DataBind();
     }
 </script>

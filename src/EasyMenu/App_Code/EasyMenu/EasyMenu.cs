@@ -772,9 +772,10 @@ namespace Soltetix
                     if (pRow[l_subData] != DBNull.Value)
                         l_retValue += (string)pRow[l_subData];
 
+                    l_strPos = l_endIdx + 1;
                     l_beginIdx = pDataField.IndexOf('{', l_endIdx);
                 }
-                return l_retValue;
+                return l_retValue + pDataField.Substring(l_strPos);
             }
         }
 
@@ -925,9 +926,10 @@ namespace Soltetix
 
                         l_retValue += (string)l_value;
                     }
+                    l_strPos = l_endIdx + 1;
                     l_beginIdx = pDataField.IndexOf('{', l_endIdx);
                 }
-                return l_retValue;
+                return l_retValue + pDataField.Substring(l_strPos);
             }
         }
 
