@@ -37,6 +37,16 @@ public class MenuTests
     }
 
     [Theory]
+    [InlineData("table", "Item ")]
+    [InlineData("objects", "")]
+    public void SourcesWithoutDataParentIdFieldBuildOneLevel(string pSource, string pPrefix)
+    {
+        string l_menu = Site.Outline(_site.Get("Menu.aspx?flat=1&src=" + pSource), "Menu1");
+
+        Assert.Equal("[Item A=Menu.aspx?n=A Item B=Menu.aspx?n=B Item C=javascript:; Item D=Menu.aspx?n=D Item E=Menu.aspx?n=E ]".Replace("Item ", pPrefix), l_menu);
+    }
+
+    [Theory]
     [InlineData("objects")]
     [InlineData("xml")]
     public void ObjectsAndHierarchicalSourcesBuildTheSameMenu(string pSource)

@@ -46,4 +46,13 @@ public class PathAndOverviewTests
         Assert.Contains("#Over1 span.arrow {color:red}", l_page);
         Assert.Contains("#Over1 span.menuStatic {color:gray}", l_page);
     }
+
+    [Fact]
+    public void PathAndOverviewFindTheirMenuInsideAMasterPage()
+    {
+        string l_page = _site.Get("Content.aspx");
+
+        Assert.Contains("<div class=\"menuSelected\">C</div>", l_page);
+        Assert.Contains("<a class=\"lvl0-header\" href=\"Menu.aspx?n=A\">A</a>", l_page);
+    }
 }

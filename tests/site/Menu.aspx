@@ -3,7 +3,8 @@
 <%@ Import Namespace="System.Collections.Generic" %>
 <script runat="server">
     // Query: src = table, objects, xml, subtable, subobjects or noid; start, max, session, right;
-    // tpl for two-column templates (table, objects); sel, home, arrow for the path; ovs for the overview.
+    // tpl for two-column templates (table, objects); flat binds table or objects without DataParentIdField;
+    // sel, home, arrow for the path; ovs for the overview.
     protected void Page_Load(object sender, EventArgs e)
     {
         if (Request.QueryString["sel"] != null)
@@ -86,6 +87,8 @@
         }
         if (Request.QueryString["tpl"] != null)
             Menu1.DataTitleField = "Item {Title} (at {Url})";
+        if (Request.QueryString["flat"] != null)
+            Menu1.DataParentIdField = "";
         Menu1.DataBind();
     }
 </script>

@@ -844,6 +844,9 @@ namespace Soltetix
                 pData = pData.SubMenuDataSource;
             }
 
+            if (string.IsNullOrEmpty(pData.DataParentIdField))
+                return;
+
             DataView l_dataView;
             if (pData.DataSource is DataTable)
                 l_dataView = new DataView((DataTable)pData.DataSource);
@@ -1013,6 +1016,9 @@ namespace Soltetix
 
             if (pData.SubMenuDataSource != null)
                 pData = pData.SubMenuDataSource;
+
+            if (string.IsNullOrEmpty(pData.DataParentIdField))
+                return;
 
                 IEnumerable l_dataEnum = (IEnumerable)pData.DataSource;
                 foreach (object l_row in l_dataEnum)

@@ -156,13 +156,13 @@ namespace Soltetix
 		}
 
 		/// <summary>
-		/// Gets the <see cref="EasyMenu"/> control with the ID given by <see cref="EasyMenuId"/> from the page being rendered.
+		/// Gets the <see cref="EasyMenu"/> control with the ID given by <see cref="EasyMenuId"/> from this control's naming container, or else from the page being rendered.
 		/// </summary>
 		public EasyMenu EasyMenuControl
 		{
 			get
 			{
-				return (EasyMenu)Page.FindControl(EasyMenuId);
+				return (EasyMenu)(NamingContainer.FindControl(EasyMenuId) ?? Page.FindControl(EasyMenuId));
 			}
 		}
 
