@@ -25,7 +25,7 @@ namespace Soltetix
 		#endregion
 
 		#region Installer Events
-		private void SeqMenuInstaller_AfterInstall(object sender, InstallEventArgs e)
+		private void EasyMenuInstaller_AfterInstall(object sender, InstallEventArgs e)
 		{
 			string csInstallPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "EasyMenu.dll");
 			if (!System.IO.File.Exists(csInstallPath))
@@ -86,7 +86,7 @@ namespace Soltetix
 			}
 		}
 
-		private void SeqMenuInstaller_BeforeUninstall(object sender, InstallEventArgs e)
+		private void EasyMenuInstaller_BeforeUninstall(object sender, InstallEventArgs e)
 		{
 			try
 			{
@@ -183,8 +183,8 @@ namespace Soltetix
 
 		private void InitializeComponent()
 		{
-			this.BeforeUninstall += new System.Configuration.Install.InstallEventHandler(this.SeqMenuInstaller_BeforeUninstall);
-			this.AfterInstall += new System.Configuration.Install.InstallEventHandler(this.SeqMenuInstaller_AfterInstall);
+			this.BeforeUninstall += new System.Configuration.Install.InstallEventHandler(this.EasyMenuInstaller_BeforeUninstall);
+			this.AfterInstall += new System.Configuration.Install.InstallEventHandler(this.EasyMenuInstaller_AfterInstall);
 
 		}
 	}
