@@ -371,13 +371,13 @@ namespace Soltetix
 		/// Writes all upper level sub menu's to the rendering until they are all written.
 		/// </summary>
 		/// <param name="pItem">The intended selected menu.</param>
-		/// <param name="pIsSelecetd">Indicates we are now writing the actual selected menu and should be highlighted.</param>
-		private void writeMenus(EasyMenuItem pItem, bool pIsSelecetd, HtmlTextWriter writer)
+		/// <param name="pIsSelected">Indicates we are now writing the actual selected menu and should be highlighted.</param>
+		private void writeMenus(EasyMenuItem pItem, bool pIsSelected, HtmlTextWriter writer)
 		{
 			if (pItem.ParentMenu != null)
 				writeMenus(pItem.ParentMenu, false, writer);
 
-			writeItem(pItem, pIsSelecetd, writer);
+			writeItem(pItem, pIsSelected, writer);
 		}
 
 		/// <summary>
