@@ -343,7 +343,7 @@ namespace Soltetix
             }
         }
 
-        private bool isEI6
+        private bool isIE6
         {
             get
             {
@@ -572,7 +572,7 @@ namespace Soltetix
                 l_gmType = "vertical";
 
             string l_gmLeftOffset = "0";
-            if (isEI6)
+            if (isIE6)
                 l_gmLeftOffset = "1";
 
             string l_strScript = "";
@@ -624,33 +624,33 @@ namespace Soltetix
             }
             foreach (string l_attr in pMenuItem.LinkAttributes.Keys)
             {
-                writer.WriteAttribute(l_attr, (string) pMenuItem.LinkAttributes[l_attr], true);
+                writer.WriteAttribute(l_attr, pMenuItem.LinkAttributes[l_attr], true);
             }
 
             writer.WriteAttribute("class", l_classAttr);
 
             
-            string l_style1 = "";
+            string l_linkStyle = "";
 
             if (!string.IsNullOrEmpty(pMenuItem.ImageUrl) && !pMenuItem.ImageUrl.Equals ("none",StringComparison.InvariantCultureIgnoreCase ))
             {
-                l_style1 += "background-image: url('" + pMenuItem.ImageUrl + "');"; 
+                l_linkStyle += "background-image: url('" + pMenuItem.ImageUrl + "');"; 
             }
 
             if (!string.IsNullOrEmpty(pMenuItem.MenuItemStyle))
             {
-                l_style1 += pMenuItem.MenuItemStyle;
+                l_linkStyle += pMenuItem.MenuItemStyle;
             }
 
             if ( pMenuItem .SizeByImage  && !string.IsNullOrEmpty (pMenuItem .ImageUrl ))
             {
                 System.Drawing.Image l_menuItemImage = System.Drawing.Image.FromFile(Page.MapPath(pMenuItem.ImageUrl));
-                l_style1 = l_style1 + ";width:" + l_menuItemImage.Width + "px; height:" + l_menuItemImage.Height + "px;";
+                l_linkStyle = l_linkStyle + ";width:" + l_menuItemImage.Width + "px; height:" + l_menuItemImage.Height + "px;";
             }
             
-            if (!string.IsNullOrEmpty(l_style1))
+            if (!string.IsNullOrEmpty(l_linkStyle))
             {
-                writer.WriteAttribute("style", l_style1, true);
+                writer.WriteAttribute("style", l_linkStyle, true);
             }
 
             writer.Write(HtmlTextWriter.TagRightChar);
@@ -1342,7 +1342,7 @@ namespace Soltetix
 
 
 
-            if ((isEI6 && Orientation == OrientationEnum.Horizontal && !MenuStyle.IsCustomWidth ))
+            if ((isIE6 && Orientation == OrientationEnum.Horizontal && !MenuStyle.IsCustomWidth ))
             {
                 l_string = l_string + l_renderPath + "ul.easy_menu_h li.lvl0 {width:0}\r\n";
             }
